@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+[ExecuteInEditMode]
+[RequireComponent(typeof(RectTransform))]
+public class RectObjectScaler : UIBehaviour
+{
+    public RectTransform Transform;
+    public Vector2       referenceSize;
+
+    protected virtual void Reset()
+    {
+        if(Transform == null)
+        {
+            Transform  = GetComponent<RectTransform>();
+        }
+    }
+
+    protected override void OnRectTransformDimensionsChange()
+    {
+        base.OnRectTransformDimensionsChange();
+        if(Transform == null)
+        {
+            return;
+        }
+        var scale               = transform.localScale;
+        scale                   = new Vector2(Transform.rect.width / referenceSize.x, Transform.rect.height / referenceSize.y);
+        transform.localScale    = scale;
+    }
+}
