@@ -302,8 +302,7 @@ namespace PolyArtbook {
             HapticFeedback.DoHaptic(HapticFeedback.HapticForce.Light);
 
             _step++;
-            // History stores the index minus one.
-            _data.MeshStateData.History.Add(_activePolygon.Idx - 1);
+            _data.MeshStateData.History.Add(_activePolygon.Idx);
             var go = _activePolygon.gameObject;
             // Cleared before Destroy and FillBelt so the gesture Ended handler does not treat this
             // piece as a miss.

@@ -1,0 +1,10 @@
+namespace PolyArtbook
+{
+    public enum ArtworkType
+    {
+        Free,
+        Premium,
+        Daily,
+        Bundle,
+    }
+}

@@ -1,0 +1,10 @@
+namespace PolyArtbook
+{
+    public enum AssetBundleType
+    {
+        IAP,
+        Premium,
+        Video,
+        Invite,
+    }
+}

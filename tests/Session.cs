@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using Hive.IO.StorageFiles;
+using PolyArtbook.Serialization;
+using TouchScript;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PolyArtbook.Tests
+{
+    /// <summary>
+    /// Runs the game as the host does: boots it with its app delegate in a fresh storage folder,
+    /// runs frames and hands on input; the printed lines are kept. No exception may be logged.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        private readonly TextWriter _console = Console.Out;
+        private readonly StringWriter _output = new StringWriter();
+
+        public Session(string language = "en_US.UTF-8")
+        {
+            DataPath = Directory.CreateTempSubdirectory("polyartbook").FullName;
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+            Environment.SetEnvironmentVariable("LANG", language);
+            Console.SetOut(_output);
+            Boot();
+        }
+
+        public string DataPath { get; }
+        public string Output => _output.ToString();
+        public Player Player => StorageFileSingleton<Player>.Instance;
+
+        public void Boot()
+        {
+            Engine.Boot();
+            new GameObject("AppDelegate").AddComponent<AppDelegate>();
+        }
+
+        public void Restart()
+        {
+            Engine.Shutdown();
+            Boot();
+        }
+
+        public void Wait(float seconds) => Engine.Run(seconds);
+
+        public GameObject Find(string path) => GameObject.Find(path);
+
+        public T Get<T>(string path) => Assert.IsType<GameObject>(Find(path)).GetComponents<T>().First();
+
+        public void Tap(string path)
+        {
+            TouchManager.Tap(Assert.IsType<GameObject>(Find(path)));
+            Engine.Frame();
+        }
+
+        public void Back()
+        {
+            Input.PressKey(KeyCode.Escape);
+            Engine.Frame();
+        }
+
+        public Vector2 ScreenOf(Vector3 world) => Game.Instance.WorldCamera.WorldToScreenPoint(world);
+
+        /// <summary>Starts and waits past the startup offer, which it closes.</summary>
+        public void StartAtGallery()
+        {
+            Wait(4f);
+            Tap("SubscribeDialog/_closeButton");
+            Wait(0.5f);
+        }
+
+        public void Dispose()
+        {
+            Engine.Shutdown();
+            Console.SetOut(_console);
+            Assert.DoesNotContain("Exception:", Output);
+        }
+    }
+}
