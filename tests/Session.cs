@@ -65,6 +65,35 @@ namespace PolyArtbook.Tests
 
         public Vector2 ScreenOf(Vector3 world) => Game.Instance.WorldCamera.WorldToScreenPoint(world);
 
+        public Gameplay Gameplay => UnityEngine.Object.FindObjectOfType<Gameplay>();
+
+        /// <summary>Drags the piece with a finger to the screen point and lets go.</summary>
+        public void Drag(Polygon piece, Vector2 to)
+        {
+            TouchManager.Touch(piece.gameObject);
+            TouchManager.Move(to);
+            TouchManager.Release();
+            Engine.Frame();
+        }
+
+        /// <summary>A dragged piece rides 250 units above the finger, so the finger stops below the slot.</summary>
+        public Vector2 FingerFor(int slot) => ScreenOf(Gameplay.Puzzle.GetWorldIncenter(slot)) - new Vector2(0f, 250f);
+
+        public Polygon Place(int beltIndex = 0)
+        {
+            var piece = Gameplay.Belt.Polygons[beltIndex];
+            Drag(piece, FingerFor(piece.Idx));
+            return piece;
+        }
+
+        /// <summary>Opens an artwork from the gallery as a player who has seen the tutorial.</summary>
+        public void Open(string artwork)
+        {
+            Player.TutorialIsShown = true;
+            Tap(artwork + "/_button");
+            Wait(2f);
+        }
+
         /// <summary>Starts and waits past the startup offer, which it closes.</summary>
         public void StartAtGallery()
         {
