@@ -39,7 +39,7 @@ namespace PolyArtbook
                 }
             });
 
-            dialog._title.LocalizationKey = "Subscribe.Title";
+            dialog._title.LocalizationKey = "Subscribe." + type;
             dialog._description.LocalizationKey = "Subscribe.Description";
             dialog._termsLabel.LocalizationKey = "Subscribe.Terms";
             dialog._privacyLabel.LocalizationKey = "Subscribe.Privacy";

@@ -170,7 +170,7 @@ namespace UnityEngine
 
             return SerializedFields(type.BaseType).Concat(type
                 .GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .Where(f => (f.IsPublic && !f.IsInitOnly && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField))));
+                .Where(f => (f.IsPublic && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField))));
         }
 
         /// <summary>
