@@ -23,6 +23,8 @@ namespace PolyArtbook.Tests
             var wrongSlot = Enumerable.Range(0, 12).First(i => i != piece.Idx);
             session.Drag(piece, session.FingerFor(wrongSlot));
             Assert.Contains("Sound: wrong", session.Output);
+            Assert.Contains("Device: vibrate", session.Output);
+            Assert.Equal(20f, session.Gameplay.PuzzleContainer.localPosition.y);
             session.Wait(1f);
             Assert.True((start - piece.transform.position).magnitude < 1f);
 

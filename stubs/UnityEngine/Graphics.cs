@@ -51,6 +51,7 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) => _values[Shader.PropertyToID(name)] = value;
         public void EnableKeyword(string keyword) => _keywords.Add(keyword);
         public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
+        public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
     }
 
     public class Texture : Object
@@ -137,7 +138,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        private Material _material;
+        private Material _material = new Material();
 
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get => _material; set => _material = value; }
