@@ -1,5 +1,5 @@
 // Stand-in for Hive's foundation (Hive, Hive.Foundation): the app delegate's lifecycle, the host
-// builder that starts the services, and the pause, resume and quit events.
+// builder that starts the services, and the pause and resume events.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,13 +21,11 @@ namespace Hive
 
         public event Action Pause;
         public event Action Resume;
-        internal event Action Quit;
 
         public static Foundation.HostBuilder CreateHost() => new Foundation.HostBuilder();
 
         internal void RaisePause() => Pause?.Invoke();
         internal void RaiseResume() => Resume?.Invoke();
-        internal void RaiseQuit() => Quit?.Invoke();
     }
 }
 
@@ -82,8 +80,6 @@ namespace Hive.Foundation
                 OnResume();
             }
         }
-
-        private void OnApplicationQuit() => HiveFoundation.Instance.RaiseQuit();
     }
 }
 

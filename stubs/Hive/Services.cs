@@ -129,7 +129,7 @@ namespace Hive.LLSdk
         public string Name { get; }
     }
 
-    /// <summary>Counts the app's sessions, each when it ends (a pause or a quit).</summary>
+    /// <summary>Counts the app's sessions, each when it ends: the app goes to the background.</summary>
     public class LLAnalyticsData
     {
         public int AppSessionsCount;
@@ -156,7 +156,6 @@ namespace Hive.LLSdk
         {
             var settings = new LLSdkExtension();
             HiveFoundation.Instance.Pause += () => settings.AnalyticsData.AppSessionsCount++;
-            HiveFoundation.Instance.Quit += () => settings.AnalyticsData.AppSessionsCount++;
             configure(settings);
             AppProfile.Instance.LLSdk = settings;
             var ads = SingletonMonoBehaviour<AdvertisingManager>.Instance;

@@ -1,6 +1,5 @@
 // Stand-in for Hive's storage (Hive.IO.StorageFiles, Hive.IO.DataProviders, Hive.Serializers): a
-// JSON file per type under the storage path, read with Newtonsoft and written when the app pauses
-// or quits.
+// JSON file per type under the storage path, read with Newtonsoft and written when the app pauses.
 using System;
 using System.IO;
 using Newtonsoft.Json;
@@ -33,7 +32,6 @@ namespace Hive.IO.StorageFiles
                     }
 
                     HiveFoundation.Instance.Pause += _instance.Save;
-                    HiveFoundation.Instance.Quit += _instance.Save;
                     if (loaded)
                     {
                         _instance.OnAfterLoad();

@@ -47,7 +47,7 @@ namespace UnityEngine
             ActiveScene = NewScene("Main");
         }
 
-        /// <summary>Quits as a player does: OnApplicationQuit, then every object is destroyed.</summary>
+        /// <summary>Quits as a phone's player does: the app pauses, OnApplicationQuit, then every object is destroyed.</summary>
         public static void Shutdown()
         {
             if (_scenes.Count == 0)
@@ -55,6 +55,7 @@ namespace UnityEngine
                 return;
             }
 
+            Pause(true);
             Broadcast("OnApplicationQuit");
             foreach (var root in _scenes.SelectMany(s => s.Roots).ToList())
             {
