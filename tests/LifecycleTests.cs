@@ -27,6 +27,9 @@ namespace PolyArtbook.Tests
             session.Restart();
             session.StartAtGallery();
             var evening = DateTime.Now.Hour >= 19;
+            Assert.Equal(evening, Gallery.NeedUnlockBundleNow(DateTime.Now.Date.AddHours(6)));
+            Assert.Equal(evening, Gallery.NeedUnlockBundleNow(DateTime.Now.AddDays(-1)));
+            Assert.False(Gallery.NeedUnlockBundleNow(DateTime.Now.Date.AddHours(Math.Max(7, DateTime.Now.Hour))));
             Assert.Equal(evening ? 0 : -1, session.Player.LastUnlockedDailyBundle.Index);
             Assert.Equal(evening, session.Find("_content/Sun/_newLabel") != null);
             Assert.Null(session.Find("_content/Star"));
@@ -120,6 +123,14 @@ namespace PolyArtbook.Tests
             Assert.Equal(4, session.Gameplay.GetData().MeshStateData.Progress.Length);
             Assert.Equal(new[] { 1 }, session.Gameplay.GetData().MeshStateData.History);
             Assert.Equal(1, session.Gameplay.Puzzle.Filled);
+
+            File.WriteAllText(Path.Combine(session.DataPath, "Owl.sav"), "{\"Progress\":[1,");
+            session.ExceptionsExpected = true;
+            session.Restart();
+            session.StartAtGallery();
+            Assert.Contains("Exception: Newtonsoft.Json", session.Output);
+            session.Open("Owl");
+            Assert.Equal(0, session.Gameplay.Puzzle.Filled);
         }
     }
 }

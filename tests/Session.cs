@@ -30,6 +30,7 @@ namespace PolyArtbook.Tests
         }
 
         public string DataPath { get; }
+        public bool ExceptionsExpected { get; set; }
         public string Output => _output.ToString();
         public Player Player => StorageFileSingleton<Player>.Instance;
 
@@ -106,7 +107,10 @@ namespace PolyArtbook.Tests
         {
             Engine.Shutdown();
             Console.SetOut(_console);
-            Assert.DoesNotContain("Exception:", Output);
+            if (!ExceptionsExpected)
+            {
+                Assert.DoesNotContain("Exception:", Output);
+            }
         }
     }
 }
