@@ -51,10 +51,7 @@ namespace PolyArtbook.Tests
             session.StartAtGallery();
             Assert.Null(session.Find("_content/Fox/_frame0"));
             session.Open("Fox");
-            while (session.Gameplay.Belt.Count > 0)
-            {
-                session.Place();
-            }
+            session.FinishPicture();
 
             session.Wait(5f);
             session.Tap("ResultScreen/_exitButton");

@@ -84,10 +84,7 @@ namespace PolyArtbook.Tests
             using var session = new Session();
             session.StartAtGallery();
             session.Open("Fox");
-            while (session.Gameplay.Belt.Count > 0)
-            {
-                session.Place();
-            }
+            session.FinishPicture();
 
             Assert.Contains("Analytics: Comlited_Free_Picture_Result {Session Number: 0, Picture Name: Fox}", session.Output);
             Assert.Equal(1, session.Player.FinishedCount);

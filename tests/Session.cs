@@ -87,6 +87,14 @@ namespace PolyArtbook.Tests
             return piece;
         }
 
+        public void FinishPicture()
+        {
+            while (Gameplay.Belt.Count > 0)
+            {
+                Place();
+            }
+        }
+
         /// <summary>Opens an artwork from the gallery as a player who has seen the tutorial.</summary>
         public void Open(string artwork)
         {

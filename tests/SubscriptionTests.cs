@@ -30,10 +30,7 @@ namespace PolyArtbook.Tests
             session.Open("Peacock");
             Assert.Equal(100f, session.Gameplay.PuzzleContainer.localPosition.y);
             Assert.DoesNotContain("Ads: banner shown", session.Output);
-            while (session.Gameplay.Belt.Count > 0)
-            {
-                session.Place();
-            }
+            session.FinishPicture();
 
             session.Wait(6f);
             Assert.DoesNotContain("Ads: interstitial", session.Output);

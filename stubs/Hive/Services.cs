@@ -43,17 +43,18 @@ namespace Hive.InAppPurchases
 
     public class InAppProduct
     {
+        private readonly int _price;
+
         public InAppProduct(string id, InAppProductType type, int price)
         {
             Id = id;
             Type = type;
-            Price = price;
+            _price = price;
         }
 
         public string Id { get; }
         public InAppProductType Type { get; }
-        public int Price { get; }
-        public string LocalizedPrice => "$" + Price;
+        public string LocalizedPrice => "$" + _price;
         public bool SubscriptionActive { get; internal set; }
         public DateTime? SubscriptionPurchasingDate { get; internal set; }
     }
@@ -123,10 +124,7 @@ namespace Hive.LLSdk
     {
         public LLInAppProduct(string name, int price, string id, InAppProductType type) : base(id, type, price)
         {
-            Name = name;
         }
-
-        public string Name { get; }
     }
 
     /// <summary>Counts the app's sessions, each when it ends: the app goes to the background.</summary>

@@ -280,21 +280,33 @@ namespace Tween
         }
     }
 
-    public class Sequence : BaseTween, IEnumerable<BaseTween>
+    /// <summary>Tweens given as a list or a collection initializer.</summary>
+    public abstract class TweenGroup : BaseTween, IEnumerable<BaseTween>
     {
-        private readonly List<BaseTween> _tweens = new List<BaseTween>();
+        protected readonly List<BaseTween> Tweens = new List<BaseTween>();
+
+        protected TweenGroup(BaseTween[] tweens)
+        {
+            Tweens.AddRange(tweens);
+        }
+
+        public void Add(BaseTween tween) => Tweens.Add(tween);
+
+        public IEnumerator<BaseTween> GetEnumerator() => Tweens.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class Sequence : TweenGroup
+    {
         private int _index;
         private float _offset;
         private bool _begun;
 
-        public Sequence(params BaseTween[] tweens)
+        public Sequence(params BaseTween[] tweens) : base(tweens)
         {
-            _tweens.AddRange(tweens);
         }
 
-        public void Add(BaseTween tween) => _tweens.Add(tween);
-
-        internal override float Duration => _tweens.Sum(t => t.Duration);
+        internal override float Duration => Tweens.Sum(t => t.Duration);
 
         internal override void Begin(Component target)
         {
@@ -306,9 +318,9 @@ namespace Tween
 
         internal override void Seek(float time)
         {
-            while (_index < _tweens.Count)
+            while (_index < Tweens.Count)
             {
-                var tween = _tweens[_index];
+                var tween = Tweens[_index];
                 if (!_begun)
                 {
                     _begun = true;
@@ -327,34 +339,23 @@ namespace Tween
                 _begun = false;
             }
         }
-
-        public IEnumerator<BaseTween> GetEnumerator() => _tweens.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Union : BaseTween, IEnumerable<BaseTween>
+    public class Union : TweenGroup
     {
-        private readonly List<BaseTween> _tweens = new List<BaseTween>();
-
-        public Union(params BaseTween[] tweens)
+        public Union(params BaseTween[] tweens) : base(tweens)
         {
-            _tweens.AddRange(tweens);
         }
 
-        public void Add(BaseTween tween) => _tweens.Add(tween);
-
-        internal override float Duration => _tweens.Max(t => t.Duration);
+        internal override float Duration => Tweens.Max(t => t.Duration);
 
         internal override void Begin(Component target)
         {
             base.Begin(target);
-            _tweens.ForEach(t => t.Begin(target));
+            Tweens.ForEach(t => t.Begin(target));
         }
 
-        internal override void Seek(float time) => _tweens.ForEach(t => t.Seek(Mathf.Min(time, t.Duration)));
-
-        public IEnumerator<BaseTween> GetEnumerator() => _tweens.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        internal override void Seek(float time) => Tweens.ForEach(t => t.Seek(Mathf.Min(time, t.Duration)));
     }
 
     public class RepeatForever : BaseTween

@@ -162,7 +162,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = Screen.height / 2f;
         public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }

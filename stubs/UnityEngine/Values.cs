@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -161,15 +160,14 @@ namespace UnityEngine
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     }
 
-    /// <summary>An affine matrix kept as its three axis columns and translation.</summary>
+    /// <summary>A transform's matrix, kept as its three axis columns: what MultiplyVector needs.</summary>
     public struct Matrix4x4
     {
-        private readonly Vector3 _x, _y, _z, _t;
+        private readonly Vector3 _x, _y, _z;
 
-        internal Matrix4x4(Vector3 x, Vector3 y, Vector3 z, Vector3 t) { _x = x; _y = y; _z = z; _t = t; }
+        internal Matrix4x4(Vector3 x, Vector3 y, Vector3 z) { _x = x; _y = y; _z = z; }
 
         public Vector3 MultiplyVector(Vector3 v) => _x * v.x + _y * v.y + _z * v.z;
-        public Vector3 MultiplyPoint(Vector3 v) => MultiplyVector(v) + _t;
     }
 
     public struct Color : IEquatable<Color>
@@ -180,7 +178,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color a, Color b, float t)
         {
