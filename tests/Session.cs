@@ -115,6 +115,7 @@ namespace PolyArtbook.Tests
         {
             Engine.Shutdown();
             Console.SetOut(_console);
+            Directory.Delete(DataPath, true);
             if (!ExceptionsExpected)
             {
                 Assert.DoesNotContain("Exception:", Output);
