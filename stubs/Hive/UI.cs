@@ -27,13 +27,13 @@ public class Button : MonoBehaviour
 
     public Collider2D Collider => GetComponent<Collider2D>();
 
-    private void Awake() => GetComponent<TapGesture>().Tapped += (sender, args) => OnTapped();
-
-    protected virtual void OnTapped()
+    private void Awake() => GetComponent<TapGesture>().Tapped += (sender, args) =>
     {
         SoundManager.Instance.PlayAny(Game.DefaultButtonSfxs);
-        Press();
-    }
+        OnTapped();
+    };
+
+    protected virtual void OnTapped() => Press();
 
     protected void Press() => OnPressed?.Invoke(this, EventArgs.Empty);
 }
@@ -65,7 +65,6 @@ public class InAppButton : Button
 
     protected override void OnTapped()
     {
-        SoundManager.Instance.PlayAny(Game.DefaultButtonSfxs);
         InAppPurchases.Purchase(_product, paid =>
         {
             if (paid)

@@ -19,6 +19,8 @@ namespace UnityEngine
 
     public static class Resources
     {
+        private static readonly Dictionary<(string, Type), Object> _loaded = new Dictionary<(string, Type), Object>();
+
         internal static string ReadText(string path)
         {
             var folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? string.Empty);
@@ -30,7 +32,18 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
+        /// <summary>Loaded once a path and type, as Unity keeps a loaded asset.</summary>
         private static Object Load(string path, Type type)
+        {
+            if (!_loaded.TryGetValue((path, type), out var asset))
+            {
+                _loaded[(path, type)] = asset = Create(path, type);
+            }
+
+            return asset;
+        }
+
+        private static Object Create(string path, Type type)
         {
             var name = Path.GetFileName(path);
             if (type == typeof(TextAsset))
