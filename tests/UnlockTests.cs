@@ -1,5 +1,6 @@
 using Hive.LLSdk;
 using PolyArtbook.Serialization;
+using UnityEngine;
 using Xunit;
 
 namespace PolyArtbook.Tests
@@ -81,6 +82,7 @@ namespace PolyArtbook.Tests
             session.StartAtGallery();
             session.Tap("Garden (Bundle)/_playVideoButton");
             Assert.Equal("1/2", session.Get<TextLabel>("Garden (Bundle)/_videoLabel/_label").Text);
+            var sounds = PopInSounds(session);
             session.Tap("Garden (Bundle)/_playVideoButton");
             Assert.Contains("Analytics: Picture_pack_unlocked {Session Number: 0, Name: Garden, Type: Video, Sale: False}", session.Output);
             Assert.NotNull(session.Find("Gallery/Flasher/_flash"));
@@ -88,13 +90,19 @@ namespace PolyArtbook.Tests
             Assert.Null(session.Find("Garden (Bundle)"));
             Assert.NotNull(session.Find("_content/Rose/_newLabel"));
             Assert.NotNull(session.Find("_content/Tulip/_newLabel"));
+            Assert.Equal(sounds + 2, PopInSounds(session));
 
             session.Tap("Friends (Bundle)/_inviteButton");
+            // Garden's parts pop in again when it was unlocked less than two seconds ago.
+            var again = session.Find("_content/Rose").transform.localScale == Vector3.zero ? 2 : 0;
             Assert.Contains("Application: open https://www.example.com/polyartbook/invite", session.Output);
             session.Wait(1f);
             Assert.NotNull(session.Find("_content/Dog"));
             Assert.NotNull(session.Find("_content/Rabbit"));
+            Assert.Equal(sounds + 4 + again, PopInSounds(session));
         }
+
+        private static int PopInSounds(Session session) => session.Output.Split("Sound: pixel_art_menu_click_01").Length - 1;
 
         [Fact]
         public void UnpaidPurchasesAndSubscriptionsLeaveBundlesLocked()

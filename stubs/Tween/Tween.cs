@@ -329,7 +329,7 @@ namespace Tween
 
                 var local = time - _offset;
                 tween.Seek(Mathf.Min(local, tween.Duration));
-                if (local < tween.Duration)
+                if (local < tween.Duration && time < Duration)
                 {
                     return;
                 }
