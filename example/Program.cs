@@ -38,7 +38,12 @@ static bool Run(string[] words)
 {
     float Number(int index) => float.Parse(words[index], CultureInfo.InvariantCulture);
 
-    GameObject Target() => GameObject.Find(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
+    // A name is the rest of the line; a pinch's ends before its factor.
+    GameObject Target(int end = 0)
+    {
+        var name = string.Join(' ', words[1..^end]);
+        return GameObject.Find(name) ?? throw new ArgumentException("no active object " + name);
+    }
 
     switch (words[0])
     {
@@ -61,11 +66,10 @@ static bool Run(string[] words)
             TouchManager.Release();
             break;
         case "pinch":
-            TouchManager.Pinch(Target(), Number(2));
+            TouchManager.Pinch(Target(1), Number(words.Length - 1));
             break;
         case "back":
             Input.PressKey(KeyCode.Escape);
-            Engine.Frame();
             break;
         case "pause":
         case "resume":
@@ -76,6 +80,12 @@ static bool Run(string[] words)
         default:
             Console.WriteLine("unknown command " + words[0]);
             break;
+    }
+
+    // Each input runs one frame, so its effect is in place before the next command.
+    if (words[0] is "tap" or "touch" or "move" or "release" or "pinch" or "back")
+    {
+        Engine.Frame();
     }
 
     return true;

@@ -72,7 +72,9 @@ namespace PolyArtbook.Tests
         public void Drag(Polygon piece, Vector2 to)
         {
             TouchManager.Touch(piece.gameObject);
+            Engine.Frame();
             TouchManager.Move(to);
+            Engine.Frame();
             TouchManager.Release();
             Engine.Frame();
         }

@@ -29,6 +29,18 @@ namespace PolyArtbook.Tests
         }
 
         [Fact]
+        public void ATapUnderAnOpenDialogIsDropped()
+        {
+            using var session = new Session();
+            session.StartAtGallery();
+            session.Tap("Peacock/_button");
+            session.Tap("Cat/_button");
+            session.Wait(2f);
+            Assert.Contains("Touch: _button is under OpenPremiumContentDialog, dropped", session.Output);
+            Assert.Null(session.Gameplay);
+        }
+
+        [Fact]
         public void ASocialPictureAsksToFollowAndThenOpens()
         {
             using var session = new Session();

@@ -1,7 +1,7 @@
 // Stand-in for TouchScript (TouchScript, TouchScript.Gestures): gestures take their input from the
 // host or a test through TouchManager: a finger put on an object, moved to a screen point and
 // lifted; a tap; a pinch. No input reaches a gesture whose object is inactive, whose Collider2D is
-// disabled, or while touch is switched off.
+// disabled, or while touch is switched off; while a dialog is open, only its own objects are touched.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,28 @@ namespace TouchScript
         private static Vector2 ScreenPositionOf(GameObject target) => Camera.WorldToScreenPoint(target.transform.position);
 
         private static IEnumerable<T> Receivers<T>(GameObject target) where T : Gesture =>
-            target.FindAll<T>().Where(g => g.Receives).ToList();
+            Covered(target) ? Enumerable.Empty<T>() : target.FindAll<T>().Where(g => g.Receives).ToList();
+
+        /// <summary>The topmost open dialog and its shade cover the screen and take a touch outside it.</summary>
+        private static bool Covered(GameObject target)
+        {
+            var dialog = Hive.Dialog.Top;
+            if (dialog == null)
+            {
+                return false;
+            }
+
+            for (var transform = target.transform; transform != null; transform = transform.parent)
+            {
+                if (transform == dialog.transform)
+                {
+                    return false;
+                }
+            }
+
+            Debug.Log($"Touch: {target.name} is under {dialog.name}, dropped");
+            return true;
+        }
 
         public static void Tap(GameObject target)
         {
