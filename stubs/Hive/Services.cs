@@ -160,6 +160,10 @@ namespace Hive.LLSdk
             ads.EnableCrossPromo = settings.AdvertisingManagerSettings.EnableCrossPromo;
             ads.EnableInterstitial = settings.AdvertisingManagerSettings.EnableInterstitial;
             ads.EnableBanner = settings.AdvertisingManagerSettings.EnableBanner;
+            if (settings.AdvertisingManagerSettings.AutoshowCrossPromoOnStart)
+            {
+                ads.StartCoroutine(ads.AutoshowCrossPromo(settings.AdvertisingManagerSettings.AutoshowCrossPromoOnStartDelay));
+            }
         });
     }
 
@@ -203,6 +207,15 @@ namespace Hive.LLSdk
         }
 
         public void ShowCrossPromo(int x, int y) => Debug.Log("Ads: cross promo");
+
+        internal IEnumerator AutoshowCrossPromo(float delay)
+        {
+            yield return new WaitForSeconds(delay);
+            if (IsCrossPromoAvailable)
+            {
+                ShowCrossPromo(0, 0);
+            }
+        }
 
         public void ShowBanner() => SetBanner(EnableBanner);
 
