@@ -11,6 +11,7 @@ namespace PolyArtbook.Tests
         {
             using var session = new Session();
             session.StartAtGallery();
+            Assert.All(new[] { "Cat", "Fox" }, name => Assert.InRange(session.ScreenOf(session.Find(name).transform.position).y, 1500f, 1920f));
             var lion = session.Get<RectTransform>("_content/Lion");
             Assert.Equal(new Vector2(940f, 1120f), lion.sizeDelta);
             Assert.Equal(new Vector2(0f, -1715f), lion.anchoredPosition);
@@ -50,13 +51,20 @@ namespace PolyArtbook.Tests
             using var session = new Session();
             session.StartAtGallery();
             Assert.Null(session.Find("_content/Fox/_frame0"));
+            session.Open("Cat");
+            session.Place();
+            session.Back();
+            session.Wait(2f);
             session.Open("Fox");
             session.FinishPicture();
 
             session.Wait(5f);
             session.Tap("ResultScreen/_exitButton");
             session.Wait(1f);
-            Assert.NotNull(session.Find("_myWorksScrollView/_content/Fox"));
+            var cat = session.Find("_myWorksScrollView/_content/Cat").transform.localPosition;
+            var fox = session.Find("_myWorksScrollView/_content/Fox").transform.localPosition;
+            Assert.Equal(cat.y, fox.y);
+            Assert.Equal(Gallery.CELL_SIZE.x, System.Math.Abs(fox.x - cat.x));
             Assert.Null(session.Find("NoWorksMessage"));
             var frames = new[] { session.Find("_galleryScrollView/_content/Fox/_frame1"), session.Find("_myWorksScrollView/_content/Fox/_frame1") };
             Assert.All(frames, frame => Assert.True(frame.activeInHierarchy));

@@ -1,6 +1,6 @@
 // Stand-in for Unity's object model (UnityEngine): Object with Unity's null rules, GameObject,
 // Component, Behaviour, MonoBehaviour with coroutines, Transform and RectTransform. Every object's
-// transform is a RectTransform, anchored at its parent's centre.
+// transform is a RectTransform, anchored at a point of its parent: its centre unless values say otherwise.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -370,11 +370,20 @@ namespace UnityEngine
     {
         private Vector2 _sizeDelta;
 
+        /// <summary>A point anchor: both are the same point of the parent's rect, (0.5, 0.5) its centre.</summary>
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+
+        /// <summary>Measured from the anchor.</summary>
         public Vector2 anchoredPosition
         {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+            get => (Vector2)localPosition - AnchorOffset;
+            set => localPosition = new Vector3(value.x + AnchorOffset.x, value.y + AnchorOffset.y, localPosition.z);
         }
+
+        private Vector2 AnchorOffset => parent is RectTransform rect
+            ? new Vector2((anchorMin.x - 0.5f) * rect.sizeDelta.x, (anchorMin.y - 0.5f) * rect.sizeDelta.y)
+            : Vector2.zero;
 
         public Vector2 sizeDelta
         {

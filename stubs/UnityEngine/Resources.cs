@@ -188,7 +188,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The values that a scene or prefab gives its objects, from its path in Resources: an object
-        /// path under the root, then "active" or a component member and its value.
+        /// path under the root ("" for the root), then "active" or a component member and its value;
+        /// a component field given an object path refers to that object's component of its type.
         /// </summary>
         private static void ApplyValues(GameObject root, string path)
         {
@@ -199,9 +200,11 @@ namespace UnityEngine
             }
 
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            GameObject At(string objectPath) => objectPath.Split('/', StringSplitOptions.RemoveEmptyEntries)
+                .Aggregate(root.transform, (t, part) => t._children.First(c => c.name == part)).gameObject;
             foreach (var entry in JObject.Parse(text).Properties())
             {
-                var target = entry.Name.Split('/').Aggregate(root.transform, (t, part) => t._children.First(c => c.name == part)).gameObject;
+                var target = At(entry.Name);
                 foreach (var value in ((JObject)entry.Value).Properties())
                 {
                     if (value.Name == "active")
@@ -209,12 +212,15 @@ namespace UnityEngine
                         target.SetActive(value.Value.ToObject<bool>());
                     }
 
+                    object Value(Type type) => value.Value.Type == JTokenType.String && typeof(Component).IsAssignableFrom(type)
+                        ? At((string)value.Value).GetComponent(type)
+                        : value.Value.ToObject(type);
                     foreach (var component in target._components)
                     {
                         var field = component.GetType().GetField(value.Name, flags);
                         var property = component.GetType().GetProperty(value.Name, flags);
-                        field?.SetValue(component, value.Value.ToObject(field.FieldType));
-                        property?.SetValue(component, value.Value.ToObject(property.PropertyType));
+                        field?.SetValue(component, Value(field.FieldType));
+                        property?.SetValue(component, Value(property.PropertyType));
                     }
                 }
             }

@@ -39,9 +39,25 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
+    /// <summary>
+    /// Lays out the active children of its object every frame in rows of constraintCount cells of
+    /// cellSize, left to right and top to bottom from the top of its rect, the rows centred.
+    /// </summary>
     public class GridLayoutGroup : MonoBehaviour
     {
         public Vector2 cellSize { get; set; }
+        public int constraintCount { get; set; }
+
+        private void Update()
+        {
+            var top = ((RectTransform)transform).rect.yMax;
+            var cells = Enumerable.Range(0, transform.childCount).Select(transform.GetChild).Where(c => c.gameObject.activeSelf).ToList();
+            for (var i = 0; i < cells.Count; i++)
+            {
+                var column = i % constraintCount - (constraintCount - 1) / 2f;
+                cells[i].localPosition = new Vector3(column * cellSize.x, top - (i / constraintCount + 0.5f) * cellSize.y, cells[i].localPosition.z);
+            }
+        }
     }
 }
 
