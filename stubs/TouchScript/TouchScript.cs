@@ -1,7 +1,8 @@
 // Stand-in for TouchScript (TouchScript, TouchScript.Gestures): gestures take their input from the
 // host or a test through TouchManager: a finger put on an object, moved to a screen point and
 // lifted; a tap; a pinch. No input reaches a gesture whose object is inactive, whose Collider2D is
-// disabled, or while touch is switched off; while a dialog is open, only its own objects are touched.
+// disabled, or while touch is switched off; while a dialog is open, only its own objects are
+// touched.
 using System;
 using System.Collections.Generic;
 using System.Linq;

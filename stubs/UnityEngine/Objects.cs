@@ -1,6 +1,7 @@
 // Stand-in for Unity's object model (UnityEngine): Object with Unity's null rules, GameObject,
 // Component, Behaviour, MonoBehaviour with coroutines, Transform and RectTransform. Every object's
-// transform is a RectTransform, anchored at a point of its parent: its centre unless values say otherwise.
+// transform is a RectTransform, anchored at a point of its parent, its centre unless values say
+// otherwise.
 using System;
 using System.Collections;
 using System.Collections.Generic;
