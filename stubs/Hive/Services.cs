@@ -157,12 +157,13 @@ namespace Hive.LLSdk
             configure(settings);
             AppProfile.Instance.LLSdk = settings;
             var ads = SingletonMonoBehaviour<AdvertisingManager>.Instance;
-            ads.EnableCrossPromo = settings.AdvertisingManagerSettings.EnableCrossPromo;
-            ads.EnableInterstitial = settings.AdvertisingManagerSettings.EnableInterstitial;
-            ads.EnableBanner = settings.AdvertisingManagerSettings.EnableBanner;
-            if (settings.AdvertisingManagerSettings.AutoshowCrossPromoOnStart)
+            var adSettings = settings.AdvertisingManagerSettings;
+            ads.EnableCrossPromo = adSettings.EnableCrossPromo;
+            ads.EnableInterstitial = adSettings.EnableInterstitial;
+            ads.EnableBanner = adSettings.EnableBanner;
+            if (adSettings.AutoshowCrossPromoOnStart)
             {
-                ads.StartCoroutine(ads.AutoshowCrossPromo(settings.AdvertisingManagerSettings.AutoshowCrossPromoOnStartDelay));
+                ads.StartCoroutine(ads.AutoshowCrossPromo(adSettings.AutoshowCrossPromoOnStartDelay));
             }
         });
     }

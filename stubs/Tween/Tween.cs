@@ -318,6 +318,7 @@ namespace Tween
 
         internal override void Seek(float time)
         {
+            var over = time >= Duration;
             while (_index < Tweens.Count)
             {
                 var tween = Tweens[_index];
@@ -329,7 +330,7 @@ namespace Tween
 
                 var local = time - _offset;
                 tween.Seek(Mathf.Min(local, tween.Duration));
-                if (local < tween.Duration && time < Duration)
+                if (local < tween.Duration && !over)
                 {
                     return;
                 }

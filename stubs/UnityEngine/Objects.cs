@@ -366,7 +366,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Anchored at the parent's centre with its pivot in the middle.</summary>
+    /// <summary>Its pivot in the middle, anchored at a point of its parent.</summary>
     public sealed class RectTransform : Transform
     {
         private Vector2 _sizeDelta;
@@ -379,7 +379,11 @@ namespace UnityEngine
         public Vector2 anchoredPosition
         {
             get => (Vector2)localPosition - AnchorOffset;
-            set => localPosition = new Vector3(value.x + AnchorOffset.x, value.y + AnchorOffset.y, localPosition.z);
+            set
+            {
+                var position = value + AnchorOffset;
+                localPosition = new Vector3(position.x, position.y, localPosition.z);
+            }
         }
 
         private Vector2 AnchorOffset => parent is RectTransform rect
