@@ -24,6 +24,9 @@ namespace PolyArtbook.Tests
             session.Wait(0.5f);
             Assert.Equal(0f, session.Find("_myWorksScrollView").transform.localPosition.x);
             Assert.Equal(-1080f, session.Find("_galleryScrollView").transform.localPosition.x);
+            Gallery.UpdateScrollViews = true;
+            Engine.Frame();
+            Assert.Equal(0f, session.Find("_myWorksScrollView").transform.localPosition.x);
             session.Tap("_toGallery");
             session.Wait(0.5f);
             Assert.Equal(0f, session.Find("_galleryScrollView").transform.localPosition.x);

@@ -171,6 +171,7 @@ namespace PolyArtbook
 
             InitializeBannerScrollView();
             InitializeScrolls();
+            InitializePages();
 
             if (iPhone.IsIPhoneX)
             {
@@ -214,8 +215,6 @@ namespace PolyArtbook
             InitializeGalleryScrollView(_galleryScrollView, _galleryArtworks);
             InitializeScrollView(_myWorksScrollView, _myWorksArtworks);
             _myWorksLayoutGroup.cellSize = CELL_SIZE;
-
-            InitializePages();
         }
 
         void OnDestroy()
