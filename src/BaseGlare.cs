@@ -16,6 +16,10 @@ public class BaseGlare : MonoBehaviour
         // Each glare gets its own material copy, so shader values do not affect other renderers.
         _meshRenderer.sharedMaterial = Material;
     }
+    private void OnDestroy()
+    {
+        Help.SafeDestroy(_material);
+    }
     private void OnEnable()
     {
         Material.SetFloat(_offset, -1f);

@@ -18,6 +18,10 @@ public class BaseGlow : MonoBehaviour
     {
         _meshRenderer.sharedMaterial = Material;
     }
+    private void OnDestroy()
+    {
+        Help.SafeDestroy(_material);
+    }
     protected IEnumerator StartEffect()
     {
         yield return Glow();

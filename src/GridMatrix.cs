@@ -95,14 +95,14 @@ public class GridMatrix
         var capacity = _matrix.GetLength(1);
         for (var j = 0; j < capacity; j++)
         {
-            var free = false;
+            var free = true;
             for (var i = 0; i < width; i++)
             {
-                free |= IsFreeCell(i, j);
+                free &= IsFreeCell(i, j);
             }
             if (free)
             {
-                return j + 1;
+                return j;
             }
         }
         return -1;

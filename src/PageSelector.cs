@@ -101,6 +101,7 @@ public class PageSelector : MonoBehaviour
         }
         else
         {
+            StopAllCoroutines();
             swipeTime = Time.realtimeSinceStartup;
             startPosition = content.anchoredPosition.x;
         }
@@ -204,7 +205,7 @@ public class PageSelector : MonoBehaviour
         var startPosition = content.anchoredPosition;
         var pagesToSwitch = Mathf.Abs(startPosition.x - newPosition.x) / width;
         var t = 0f;
-        while (content.anchoredPosition.x != newPosition.x)
+        while (t < 1f && content.anchoredPosition.x != newPosition.x)
         {
             yield return null;
             t += Time.unscaledDeltaTime / pagesToSwitch * 10f;

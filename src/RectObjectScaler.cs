@@ -25,7 +25,8 @@ public class RectObjectScaler : UIBehaviour
             return;
         }
         var scale               = transform.localScale;
-        scale                   = new Vector2(Transform.rect.width / referenceSize.x, Transform.rect.height / referenceSize.y);
+        scale.x                 = Transform.rect.width / referenceSize.x;
+        scale.y                 = Transform.rect.height / referenceSize.y;
         transform.localScale    = scale;
     }
 }

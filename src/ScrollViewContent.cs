@@ -7,7 +7,7 @@ public class ScrollViewContent : MonoBehaviour
 
     void OnRectTransformDimensionsChange()
     {
-    	var final = (_rectTransform.transform as RectTransform).sizeDelta;
+    	var final = (transform as RectTransform).sizeDelta;
     	var origin = _rectTransform.sizeDelta;
     	origin.x = Mathf.Max(origin.x, final.x);
     	origin.y = Mathf.Max(origin.y, final.y);

@@ -1,3 +1,4 @@
+using System.Linq;
 using TouchScript;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,8 @@ namespace PolyArtbook.Tests
             Gallery.UpdateScrollViews = true;
             Engine.Frame();
             Assert.Equal(0f, session.Find("_myWorksScrollView").transform.localPosition.x);
+            var myWorks = session.Find("_myWorksScrollView").transform;
+            Assert.Single(Enumerable.Range(0, myWorks.childCount), i => myWorks.GetChild(i).name == "NoWorksMessage");
             session.Tap("_toGallery");
             session.Wait(0.5f);
             Assert.Equal(0f, session.Find("_galleryScrollView").transform.localPosition.x);
@@ -72,6 +75,12 @@ namespace PolyArtbook.Tests
             var frames = new[] { session.Find("_galleryScrollView/_content/Fox/_frame1"), session.Find("_myWorksScrollView/_content/Fox/_frame1") };
             Assert.All(frames, frame => Assert.True(frame.activeInHierarchy));
 
+            session.Wait(5f);
+            Assert.Contains(frames, frame => frame.transform.localEulerAngles.z != 0f);
+
+            Gallery.UpdateScrollViews = true;
+            Engine.Frame();
+            frames = new[] { session.Find("_galleryScrollView/_content/Fox/_frame1"), session.Find("_myWorksScrollView/_content/Fox/_frame1") };
             session.Wait(5f);
             Assert.Contains(frames, frame => frame.transform.localEulerAngles.z != 0f);
         }

@@ -42,6 +42,10 @@ namespace PolyArtbook.Tests
             session.Wait(2f);
             Assert.NotNull(session.Find("Gallery"));
             Assert.DoesNotContain("Ads: interstitial", session.Output);
+            var catFile = System.IO.Path.Combine(session.DataPath, "Cat.sav");
+            System.IO.File.Delete(catFile);
+            Engine.Pause(true);
+            Assert.False(System.IO.File.Exists(catFile));
         }
 
         [Fact]

@@ -63,7 +63,7 @@ namespace PolyArtbook
 
         public static Banner Create(Transform parent, float width)
         {
-            var banner              = Instantiate(Resources.Load<Banner>(string.Empty), parent) as Banner;
+            var banner              = Instantiate(Resources.Load<Banner>("Prefabs/Gallery/Banner"), parent) as Banner;
             var size                = banner._rectTransform.sizeDelta;
             size.x                  = width;
             banner._rectTransform.sizeDelta    = size;

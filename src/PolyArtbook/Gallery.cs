@@ -51,6 +51,7 @@ namespace PolyArtbook
         private List<ArtworkData> _myWorksArtworks = new List<ArtworkData>();
 
         private List<PreviewButton> _buttonsToRotate;
+        private GameObject _noWorksMessage;
         private bool _rotate;
         private float _period;
         private static float ROTATION_PERIOD = 2f;
@@ -207,6 +208,7 @@ namespace PolyArtbook
         {
             _buttons.Clear();
             _bundleFrames.Clear();
+            _buttonsToRotate = null;
 
             ClearScrollView(_galleryScrollView);
             ClearScrollView(_myWorksScrollView);
@@ -451,10 +453,11 @@ namespace PolyArtbook
                 PreviewButton.CreatePlaceholder(scrollView.content);
             }
 
+            Help.SafeDestroy(_noWorksMessage);
             // An empty list shows a message in addition to the placeholders.
             if (artworks.Count == 0)
             {
-                Instantiate(Resources.Load("Prefabs/Gallery/NoWorksMessage"), _myWorksScrollView.transform);
+                _noWorksMessage = (GameObject) Instantiate(Resources.Load("Prefabs/Gallery/NoWorksMessage"), _myWorksScrollView.transform);
             }
         }
 

@@ -48,6 +48,7 @@ namespace PolyArtbook {
         public Data GetData() => _data;
 
         private Data _data;
+        private Action _saveOnPause;
 
         private readonly List<PolygonData> _polygonsQueue = new List<PolygonData>();
         private NumbersFontManager _fontManager;
@@ -79,10 +80,9 @@ namespace PolyArtbook {
             // Skipped during shutdown, when HiveFoundation and AdsHelper may already be gone.
             if (Game.IsShuttingDown)
                 return;
-            // Pause was subscribed with a delegate bound to the _data struct value at subscription
-            // time. Removing it here builds a delegate from the current _data, so it matches only
-            // if _data was not reassigned in between.
-            HiveFoundation.Instance.Pause -= _data.Save;
+            // The delegate subscribed to Pause is kept: a new one from the _data struct would be
+            // bound to another boxed copy and never match.
+            HiveFoundation.Instance.Pause -= _saveOnPause;
             AdsHelper.BannerVisibilityChanged -= OnBannerVisibilityChanged;
         }
 
@@ -124,7 +124,8 @@ namespace PolyArtbook {
 
             RefreshPolygonsQueue();
             FillBelt();
-            HiveFoundation.Instance.Pause += _data.Save;
+            _saveOnPause = _data.Save;
+            HiveFoundation.Instance.Pause += _saveOnPause;
 
             // A finished picture goes straight to the result screen, and the back button stays
             // hidden.

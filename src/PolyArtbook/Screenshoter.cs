@@ -86,6 +86,8 @@ namespace PolyArtbook
 				_renderTex.Release();
 				Help.SafeDestroy(_renderTex);
 			}
+			Help.SafeDestroy(_texture);
+			Help.SafeDestroy(_watermark);
 		}
 	}
 }

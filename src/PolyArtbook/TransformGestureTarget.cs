@@ -38,6 +38,8 @@ namespace PolyArtbook
 				{
 				case Gesture.GestureState.Began: 
 					transform.StopAllTweens();
+					if (_inertion != null)
+						StopCoroutine(_inertion);
 					break;
 
 				case Gesture.GestureState.Changed: 
