@@ -63,7 +63,7 @@ public class AppDelegate : AppDelegateBase
     /// <summary>
     /// Runs on each subscription update; the startup promo is shown at most once per launch.
     /// </summary>
-    private void OnSubscriptionsChanged(InAppProduct[] obj)
+    private void OnSubscriptionsChanged(InAppProduct[] products)
     {
         if (StorageFileSingleton<Player>.Instance.PremiumAccount)
         {

@@ -9,10 +9,7 @@ public class BaseGlow : MonoBehaviour
     protected bool _rise;
     private Material _material;
 
-    /// <summary>
-    /// The field is named for glow but drives the shader's "_Alpha" property.
-    /// </summary>
-    private static int _glow = Shader.PropertyToID("_Alpha");
+    private static int _alpha = Shader.PropertyToID("_Alpha");
 
     private void Awake()
     {
@@ -30,11 +27,11 @@ public class BaseGlow : MonoBehaviour
     private void SetGlow(float t, float a, float b, float d)
     {
         // Quartic ease-in for the first 30% of the duration, then quadratic ease-out.
-        Material.SetFloat(_glow, t <= d * 0.3f ? Ease.Quart.EaseIn(t, a, b, d) : Ease.Quad.EaseOut(t, a, b, d));
+        Material.SetFloat(_alpha, t <= d * 0.3f ? Ease.Quart.EaseIn(t, a, b, d) : Ease.Quad.EaseOut(t, a, b, d));
     }
     private void SetGlow(float value)
     {
-        Material.SetFloat(_glow, value);
+        Material.SetFloat(_alpha, value);
     }
     private IEnumerator Glow()
     {

@@ -3,20 +3,19 @@ using UnityEngine;
 public static class GeometryHelper
 {
 	/// <summary>
-	/// Shifts points so their bounding box is centred at the origin. Names are inverted: left holds
-	/// max x, right holds min x. An empty list does nothing.
+	/// Shifts points so their bounding box is centred at the origin. An empty list does nothing.
 	/// </summary>
 	public static void OptimizeCenter(this List<Vector3> vectors)
 	{
-		float left = float.MinValue;
-		float right = float.MaxValue;
+		float right = float.MinValue;
+		float left = float.MaxValue;
 		float top = float.MinValue;
 		float down = float.MaxValue;
 
 		for (int i = 0; i < vectors.Count; i++) 
 		{
-			left = Mathf.Max (vectors [i].x, left);
-			right = Mathf.Min (vectors [i].x, right);
+			right = Mathf.Max (vectors [i].x, right);
+			left = Mathf.Min (vectors [i].x, left);
 			top = Mathf.Max (vectors [i].y, top);
 			down = Mathf.Min (vectors [i].y, down);
 		}

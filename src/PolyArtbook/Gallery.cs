@@ -102,9 +102,9 @@ namespace PolyArtbook
             // A stored Date of zero means no daily bundle has been recorded yet. Index -1 is
             // stored then so that the next evening unlocks DailyBundle0 rather than unlocking one
             // right away.
-            BundleUnlockData lastVoteDate = StorageFileSingleton<Player>.Instance.LastUnlockedDailyBundle;
-            var lastDate = new DateTime(lastVoteDate.Date);
-            if (lastVoteDate.Date == 0)
+            BundleUnlockData lastUnlockedBundle = StorageFileSingleton<Player>.Instance.LastUnlockedDailyBundle;
+            var lastDate = new DateTime(lastUnlockedBundle.Date);
+            if (lastUnlockedBundle.Date == 0)
             {
                 StorageFileSingleton<Player>.Instance.LastUnlockedDailyBundle =
                     new BundleUnlockData
@@ -115,7 +115,7 @@ namespace PolyArtbook
             }
             else if (NeedUnlockBundleNow(lastDate))
             {
-                int newBundleIndex = lastVoteDate.Index + 1;
+                int newBundleIndex = lastUnlockedBundle.Index + 1;
                 // The unlock time is stored in UTC ticks, but LastUnlockedDailyBundle below is
                 // stored in local ticks. NeedUnlockBundleNow compares against the local value, so
                 // keep these two clocks as they are.

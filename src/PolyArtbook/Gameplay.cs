@@ -113,14 +113,14 @@ namespace PolyArtbook {
             // button are never set up.
             if (mesh == null)
                 return;
-            var preview = _data.MeshStateData;
-            preview.Edited = true;
+            var meshStateData = _data.MeshStateData;
+            meshStateData.Edited = true;
 
             Puzzle.Mesh = mesh;
             // Postprocess hands back the polygon data through ApplyPolygonsData.
             // RefreshPolygonsQueue indexes _polygonsData, so this call must come before it.
             Puzzle.Postprocess(PUZZLE_REF_SIZE, ApplyPolygonsData, !artworkData.Surprise, _fontManager);
-            Puzzle.ApplyProgress(preview.Progress);
+            Puzzle.ApplyProgress(meshStateData.Progress);
 
             RefreshPolygonsQueue();
             FillBelt();

@@ -47,18 +47,18 @@ namespace PolyArtbook
 			_camera.Render();
 
 			// Square region sized by width, matching the 1080x1080 texture.
-			var rect2 = new Rect(0, 0, _renderTex.width, _renderTex.width);
+			var readRect = new Rect(0, 0, _renderTex.width, _renderTex.width);
 
 			if (!StorageFileSingleton<Player>.Instance.PremiumAccount)
 			{
-				var scale2 = 1f;
+				var markScale = 1f;
 
 				// Both mark rectangles share y and size, differing only in x (0.7 and 0.05).
-				var rect3 = new Vector4(0.7f, 0.05f * scale2 + rect2.y / _renderTex.height, 0.25f, 0.09f * scale2);
-				_watermark.SetVector("_MarkRect", rect3);
+				var markRect = new Vector4(0.7f, 0.05f * markScale + readRect.y / _renderTex.height, 0.25f, 0.09f * markScale);
+				_watermark.SetVector("_MarkRect", markRect);
 
-				var rect4 = new Vector4(0.05f, 0.05f * scale2 + rect2.y / _renderTex.height, 0.25f, 0.09f * scale2);
-				_watermark.SetVector("_MarkRect2", rect4);
+				var markRect2 = new Vector4(0.05f, 0.05f * markScale + readRect.y / _renderTex.height, 0.25f, 0.09f * markScale);
+				_watermark.SetVector("_MarkRect2", markRect2);
 
 				Graphics.Blit(null, _renderTex, _watermark);
 			}
@@ -70,7 +70,7 @@ namespace PolyArtbook
 			}
 
 			// ReadPixels reads from RenderTexture.active, so it must still be set here.
-			_texture.ReadPixels(rect2, 0, 0, false);
+			_texture.ReadPixels(readRect, 0, 0, false);
 
 			RenderTexture.active = active;
 			_camera.enabled = false;

@@ -46,12 +46,12 @@ namespace PolyArtbook
 					_prevDetlaPos = Touch.DeltaPosition;
 					Vector2 scaleClamp = new Vector2(1f, maxScale.x);
 					// Scale stays within 1..4; e.g. 3.5 * 1.2 = 4.2 is clamped to 4.
-					float sc = Mathf.Clamp(transform.localScale.x * Touch.DeltaScale, scaleClamp.x, scaleClamp.y);
-					transform.localScale = new Vector3(sc ,sc ,1f);
+					float scale = Mathf.Clamp(transform.localScale.x * Touch.DeltaScale, scaleClamp.x, scaleClamp.y);
+					transform.localScale = new Vector3(scale ,scale ,1f);
 					transform.localPosition += Touch.DeltaPosition;
 
 					ClampPosition();
-					Background.Instance.SetShadowScaleFactor(sc);
+					Background.Instance.SetShadowScaleFactor(scale);
 					// Flags persist for the life of this object, so OnScaled and OnMoved fire on
 					// every later release once any gesture changed scale or position.
 					scaled |= Touch.DeltaScale != 1;
@@ -102,7 +102,7 @@ namespace PolyArtbook
 						new ScaleTo(1f, t, Axes.All),
 						new PositionTo(Vector3.zero, t, Space.Self)));
 
-					Background.Instance.SetShadowScaleFactor(transform.localScale.x, 1f, 0.25f, (float arg1, float arg2, float arg3, float arg4) => {return Mathf.Lerp(arg2, arg3, arg1);});
+					Background.Instance.SetShadowScaleFactor(transform.localScale.x, 1f, 0.25f, (float time, float from, float to, float duration) => {return Mathf.Lerp(from, to, time);});
 				}
 			};
 		}
