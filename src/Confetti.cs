@@ -15,7 +15,7 @@ public class Confetti : MonoBehaviour
 
     public static Confetti Load()
     {
-        return (Instantiate(Resources.Load<Confetti>("Confetti")));
+        return Instantiate(Resources.Load<Confetti>("Confetti"));
     }
     public void Explode(float delay, Action explosionAction)
     {

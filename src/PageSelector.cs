@@ -22,8 +22,7 @@ public class PageSelector : MonoBehaviour
     {
         get
         {
-            var number = Mathf.Floor(-Mathf.Clamp(content.anchoredPosition.x, maxRightOffset, maxLeftOffset) / width) + 1;
-            return (int)number;
+            return (int)(Mathf.Floor(-Mathf.Clamp(content.anchoredPosition.x, maxRightOffset, maxLeftOffset) / width) + 1);
         }
     }
 
@@ -141,8 +140,7 @@ public class PageSelector : MonoBehaviour
     {
         moveToNearestAnchorStarted = true;
         var dragOffset = content.anchoredPosition.x - startPosition;
-        var startSwipeTime = swipeTime;
-        var dragSpeed = dragOffset / startSwipeTime;
+        var dragSpeed = dragOffset / swipeTime;
         var normalizedDragOffset = dragOffset / width;
         if (inertion)
         {
@@ -159,7 +157,7 @@ public class PageSelector : MonoBehaviour
         while (Mathf.Abs(normalizedDragOffset) >= 1.6f)
         {
             normalizedDragOffset -= Mathf.Sign(normalizedDragOffset);
-            dragIndex += (int)Mathf.Sign(normalizedDragOffset);
+            dragIndex += Mathf.Sign(normalizedDragOffset);
         }
         var currentPosition = content.anchoredPosition;
         targetPosition = currentPosition;
@@ -181,8 +179,7 @@ public class PageSelector : MonoBehaviour
         targetPosition.x += width * dragIndex;
         targetPosition.x = Mathf.Clamp(targetPosition.x, maxRightOffset, maxLeftOffset);
 
-        var startMoveTime = Time.unscaledDeltaTime;
-        var t = startMoveTime;
+        var t = Time.unscaledDeltaTime;
         while (t != 1f)
         {
             yield return null;

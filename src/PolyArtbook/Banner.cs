@@ -29,8 +29,6 @@ namespace PolyArtbook
         {
             base.Start();
 
-            var size    = _rectTransform.sizeDelta;
-
             _getNowButton.OnPressed += (object sender, EventArgs args) =>
                 {
                     GetNow();
@@ -63,7 +61,7 @@ namespace PolyArtbook
 
         public static Banner Create(Transform parent, float width)
         {
-            var banner              = Instantiate(Resources.Load<Banner>("Prefabs/Gallery/Banner"), parent) as Banner;
+            var banner              = Instantiate(Resources.Load<Banner>("Prefabs/Gallery/Banner"), parent);
             var size                = banner._rectTransform.sizeDelta;
             size.x                  = width;
             banner._rectTransform.sizeDelta    = size;

@@ -259,7 +259,7 @@ namespace PolyArtbook
             get
             {
                 float cropFactor = 1.755f;
-                float fullHDFactor =  (float)Screen.height / (float)Screen.width;
+                float fullHDFactor =  (float)Screen.height / Screen.width;
 
                 // Screens at least as tall as 1.755 times their width use 1080. Wider screens
                 // scale up, for example a 4:3 screen gives 1920 / 1.333 = 1440.
@@ -485,7 +485,7 @@ namespace PolyArtbook
             scrollView.content.sizeDelta = contentSize;
             // Starting from the content's centre, this offsets the scroll position by the current
             // artwork's row, so that row is in view on open.
-            scrollView.content.localPosition = (Vector3) (contentSize / 2 * -1 + currentItem);
+            scrollView.content.localPosition = contentSize / 2 * -1 + currentItem;
         }
 
         private int GetCurrentArtworkIndexFrom(List<ArtworkData> artworks)

@@ -30,7 +30,6 @@ namespace PolyArtbook
 		void Start()
 		{
 			bool scaled = false, moved = false;
-			Background bg = Background.Instance;
 			Vector3 maxScale = new Vector3(4f, 4f, 1f);
 			Touch.StateChanged += (object sender, GestureStateChangeEventArgs e) => 
 			{
@@ -88,9 +87,9 @@ namespace PolyArtbook
 					float t = 1f;
 					// Moves toward the tapped point in proportion to the remaining zoom, so a tap
 					// at scale 1 shifts by 3 times the offset.
-					transform.RunTween(new EaseExponentialOut(((new Union (
+					transform.RunTween(new EaseExponentialOut(new Union (
 						new ScaleTo(maxScale, t, Axes.All), 
-						new PositionBy(dir * ratio, t, Space.Self)))))
+						new PositionBy(dir * ratio, t, Space.Self)))
 					);
 
 					Background.Instance.SetShadowScaleFactor(transform.localScale.x, 3f, t, Expo.EaseOut);
