@@ -213,7 +213,7 @@ namespace PolyArtbook
 
         public static BundleFrame Create(Transform parent, Action unlockAction)
         {
-            var instance = Instantiate(Resources.Load<BundleFrame>("Prefabs/Gallery/BundleFrame"), parent);
+            var instance = Instantiate(Resources.Load<BundleFrame>(Prefabs.BundleFrame), parent);
             instance._unlockAction = unlockAction;
             return instance;
         }

@@ -457,7 +457,7 @@ namespace PolyArtbook
             // An empty list shows a message in addition to the placeholders.
             if (artworks.Count == 0)
             {
-                _noWorksMessage = (GameObject) Instantiate(Resources.Load("Prefabs/Gallery/NoWorksMessage"), _myWorksScrollView.transform);
+                _noWorksMessage = (GameObject) Instantiate(Resources.Load(Prefabs.NoWorksMessage), _myWorksScrollView.transform);
             }
         }
 

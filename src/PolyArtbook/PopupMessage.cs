@@ -25,7 +25,7 @@ namespace PolyArtbook
 
         public static PopupMessage Create(string message, Transform parent)
         {
-            var popup = Instantiate(Resources.Load<PopupMessage>("Prefabs/Common/PopupMessage"), parent);
+            var popup = Instantiate(Resources.Load<PopupMessage>(Prefabs.PopupMessage), parent);
             popup._path = Background.Instance.Width * 1.5f;
             var position = Vector3.zero;
             position.x -= popup._path;

@@ -285,7 +285,7 @@ namespace PolyArtbook
 
 		public static PreviewButton Create(Transform parent)
 		{
-			return Instantiate(Resources.Load<PreviewButton>("Prefabs/Gallery/PreviewButton"), parent);
+			return Instantiate(Resources.Load<PreviewButton>(Prefabs.PreviewButton), parent);
 		}
 
 		public static RectTransform CreatePlaceholder(Transform parent)
@@ -298,7 +298,7 @@ namespace PolyArtbook
 
 		private static int GetNumberOfCorners()
 		{
-			return _numberOfCornersArray[Help.Random.Next(0, 40)];
+			return _numberOfCornersArray[Help.Random.Next(0, _numberOfCornersArray.Length)];
 		}
 
 		public void CreateFrame(float radius)

@@ -101,7 +101,7 @@ namespace PolyArtbook
 						new ScaleTo(1f, t, Axes.All),
 						new PositionTo(Vector3.zero, t, Space.Self)));
 
-					Background.Instance.SetShadowScaleFactor(transform.localScale.x, 1f, 0.25f, (float time, float from, float to, float duration) => {return Mathf.Lerp(from, to, time);});
+					Background.Instance.SetShadowScaleFactor(transform.localScale.x, 1f, t, (float time, float from, float to, float duration) => {return Mathf.Lerp(from, to, time);});
 				}
 			};
 		}

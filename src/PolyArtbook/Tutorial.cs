@@ -118,7 +118,7 @@ namespace PolyArtbook
 
         public static void Show(Gameplay gameplay, Action onClose = null)
         {
-            Tutorial t = Instantiate(Resources.Load<Tutorial>("Prefabs/Tutorial/Tutorial"), gameplay.transform);
+            Tutorial t = Instantiate(Resources.Load<Tutorial>(Prefabs.Tutorial), gameplay.transform);
             t._gameplay = gameplay;
             t._gestureTarget = gameplay.PuzzleGestureTarget;
             t._onClose = onClose;
